@@ -1,0 +1,23 @@
+#!/bin/sh
+# Runs each job of the launcher as a user would, from the repository root.
+passed=0 failed=0
+check() {
+  if [ "$2" = "$3" ]; then passed=$((passed + 1)); else
+    failed=$((failed + 1)); echo "FAIL $1: got [$2], want [$3]"; fi
+}
+run="mono out/BowditchLauncher.exe"
+nl='
+'
+
+out=$($run --headless-check 'my dir\' 'say "hi"'); rc=$?
+check "headless run" "$out|$rc" "my dir\\${nl}say \"hi\"|0"
+
+err=$($run --headless-check --bogus 2>&1 >/dev/null); rc=$?
+case $err in *"unrecognized arguments: --bogus"*) err=argparse ;; esac
+check "headless error" "$err|$rc" "argparse|2"
+
+out=$($run 'my plot.txt'); rc=$?
+check "window start" "$out|$rc" "my plot.txt|0"
+
+echo "$passed passed, $failed failed"
+[ "$failed" -eq 0 ]
