@@ -16,6 +16,11 @@ err=$($run --headless-check --bogus 2>&1 >/dev/null); rc=$?
 case $err in *"unrecognized arguments: --bogus"*) err=argparse ;; esac
 check "headless error" "$err|$rc" "argparse|2"
 
+long=--$(printf '%080000d' 0)
+err=$(timeout 20 $run --headless-check "$long" 2>&1 >/dev/null); rc=$?
+case $err in *"unrecognized arguments: $long") err=argparse ;; esac
+check "headless error beyond the pipe buffer" "$err|$rc" "argparse|2"
+
 out=$($run 'my plot.txt'); rc=$?
 check "window start" "$out|$rc" "my plot.txt|0"
 

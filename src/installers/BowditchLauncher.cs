@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Threading.Tasks;
 
 /// <summary>
 /// Native launcher for Bowditch Plot & Adjust.
@@ -66,8 +67,9 @@ class BowditchLauncher
         {
             if (headless)
             {
+                Task<string> stderrTask = p.StandardError.ReadToEndAsync();
                 string stdout = p.StandardOutput.ReadToEnd();
-                string stderr = p.StandardError.ReadToEnd();
+                string stderr = stderrTask.Result;
 
                 p.WaitForExit();
 
