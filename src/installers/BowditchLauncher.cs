@@ -35,10 +35,10 @@ class BowditchLauncher
             }
         }
 
-        string pythonw = Path.Combine(installDir, "python", headless ? "python.exe" : "pythonw.exe");
-        if (!File.Exists(pythonw))
+        string pythonExe = Path.Combine(installDir, "python", headless ? "python.exe" : "pythonw.exe");
+        if (!File.Exists(pythonExe))
         {
-            pythonw = Path.Combine(installDir, "python", "python.exe");
+            pythonExe = Path.Combine(installDir, "python", "python.exe");
         }
 
         string moduleArgs = "-I -X utf8 -m launcher.desktop_app";
@@ -50,7 +50,7 @@ class BowditchLauncher
         }
 
         ProcessStartInfo psi = new ProcessStartInfo();
-        psi.FileName = pythonw;
+        psi.FileName = pythonExe;
         psi.Arguments = moduleArgs;
         psi.WorkingDirectory = installDir;
         psi.UseShellExecute = false;
