@@ -45,8 +45,7 @@ class BowditchLauncher
         foreach (string arg in args)
         {
             // Properly escape quotes for command line
-            string escaped = EscapeArgument(arg);
-            moduleArgs += " \"" + escaped + "\"";
+            moduleArgs += " \"" + EscapeArgument(arg) + "\"";
         }
 
         ProcessStartInfo psi = new ProcessStartInfo();
