@@ -12,14 +12,11 @@ nl='
 out=$($run --headless-check 'my dir\' 'say "hi"'); rc=$?
 check "headless run" "$out|$rc" "my dir\\${nl}say \"hi\"|0"
 
-err=$($run --headless-check --bogus 2>&1 >/dev/null); rc=$?
-case $err in *"unrecognized arguments: --bogus"*) err=argparse ;; esac
-check "headless error" "$err|$rc" "argparse|2"
-
+# An error longer than the pipe buffer must not hang the launcher.
 long=--$(printf '%080000d' 0)
 err=$(timeout 20 $run --headless-check "$long" 2>&1 >/dev/null); rc=$?
 case $err in *"unrecognized arguments: $long") err=argparse ;; esac
-check "headless error beyond the pipe buffer" "$err|$rc" "argparse|2"
+check "headless error" "$err|$rc" "argparse|2"
 
 out=$($run 'my plot.txt'); rc=$?
 check "window start" "$out|$rc" "my plot.txt|0"
